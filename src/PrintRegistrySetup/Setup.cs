@@ -12,7 +12,7 @@ namespace PrintRegistrySetup {
         public static string InstallierteVersion() { return File.Exists(Exe) ? FileVersionInfo.GetVersionInfo(Exe).ProductVersion : null; }
         public static void Installieren(bool desktop, bool autostart, bool starten, bool freigabe) {
             FreigabePfad = null; Fortschritt(Sprache.T("Programmdateien werden kopiert …", "Copying the program files …")); Directory.CreateDirectory(ProgrammOrdner);
-            foreach (string f in Directory.GetFiles(Path.GetDirectoryName(typeof(Setup).Assembly.Location))) File.Copy(f, Path.Combine(ProgrammOrdner, Path.GetFileName(f)), true);
+            foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory)) File.Copy(f, Path.Combine(ProgrammOrdner, Path.GetFileName(f)), true);
             Fortschritt(Sprache.T("Verknüpfungen werden angelegt …", "Creating the shortcuts …"));
             if (desktop) Verknuepfung(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             if (autostart) Verknuepfung(Environment.GetFolderPath(Environment.SpecialFolder.Startup));

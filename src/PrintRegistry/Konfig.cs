@@ -9,12 +9,12 @@ namespace PrintRegistry {
         public static readonly string StandardDatenOrdner = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "PrintRegistry");
         public const string StandardPostfach = "C:\\PrintRegistry";
         private readonly string datei;
-        private readonly List<string> zeilen = new List<string>(); private readonly object sperre = new object();
+        private readonly List<string> zeilen = new List<string>(); private readonly object sperre = new object(); private bool unlesbar;
         public Konfig(string datenOrdner) {
             datei = Path.Combine(datenOrdner, DateiName);
-            // An unreadable file leaves the list empty. The next Setzen then writes a new file
-            // with only the header and that key.
-            try { if (File.Exists(datei)) zeilen.AddRange(File.ReadAllLines(datei, Encoding.UTF8)); } catch { /* Datei unlesbar – es zählen die Standardwerte */ }
+            // An unreadable file leaves the list empty. The next Setzen reads it again first, so it
+            // never overwrites the other settings.
+            try { if (File.Exists(datei)) zeilen.AddRange(File.ReadAllLines(datei, Encoding.UTF8)); } catch { unlesbar = true; /* Datei unlesbar – es zählen die Standardwerte */ }
         }
         public string Datei { get { return datei; } }
         public string Text(string schluessel, string standard) {
@@ -39,6 +39,8 @@ namespace PrintRegistry {
         }
         public void Setzen(string schluessel, string wert) {
             lock (sperre) {
+                // Ist die Datei noch immer unlesbar, wirft Setzen, statt sie zu überschreiben.
+                if (unlesbar) { if (File.Exists(datei)) zeilen.AddRange(File.ReadAllLines(datei, Encoding.UTF8)); unlesbar = false; }
                 bool gesetzt = false;
                 for (int i = 0; i < zeilen.Count; i++) { string z = zeilen[i].Trim(); if (z.StartsWith("#") || z.IndexOf('=') < 0) continue;
                     if (!string.Equals(z.Substring(0, z.IndexOf('=')).Trim(), schluessel, StringComparison.OrdinalIgnoreCase)) continue;

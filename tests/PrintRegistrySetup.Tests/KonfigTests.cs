@@ -16,6 +16,10 @@ public class KonfigTests : IDisposable {
         Assert.Equal(new[] { "# eigener Kommentar", "Port=8080", "PORT=2", "MDNS_NAME=farm", "BACKUP_KEEP=5" }, File.ReadAllLines(Path.Combine(ordner, Konfig.DateiName)));
         Assert.False(File.Exists(Path.Combine(ordner, Konfig.DateiName + ".tmp")));
     }
+    [Fact] public void SetzenNachGesperrterDateiBehaeltDieEinstellungen() {
+        Konfig k; using (new FileStream(Datei("# eigener Kommentar", "MDNS_NAME=farm").Datei, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) k = new Konfig(ordner);
+        k.Setzen("PORT", "8080"); Assert.Equal(new[] { "# eigener Kommentar", "MDNS_NAME=farm", "PORT=8080" }, File.ReadAllLines(k.Datei));
+    }
     [Fact] public void SetzenLegtOrdnerUndKopfAn() {
         new Konfig(ordner).Setzen("PORT", "8080");
         Assert.Equal(Konfig.Kopf().Concat(new[] { "PORT=8080" }), File.ReadAllLines(Path.Combine(ordner, Konfig.DateiName))); Assert.Equal("8080", new Konfig(ordner).Text("PORT", ""));

@@ -26,6 +26,8 @@ namespace PrintRegistrySetup {
             // Cancel only closes the window; once Los has started, it stays disabled until the
             // worker has finished.
             los.Click += delegate { Los(); }; abbrechen.Click += delegate { Close(); };
+            // Auch das Schließfeld der Titelleiste schließt erst, wenn der Worker fertig ist.
+            FormClosing += delegate(object s, FormClosingEventArgs e) { e.Cancel = !los.Enabled && !abbrechen.Enabled; };
             AcceptButton = los; CancelButton = abbrechen;
             Controls.AddRange(new Control[] { bild, titel, info, wo, desktop, autostart, freigabe, starten, status, los, abbrechen });
         }
@@ -46,8 +48,8 @@ namespace PrintRegistrySetup {
                 string fehler = null;
                 try { Setup.Installieren(d, a, st, f); }
                 catch (Exception ex) { fehler = ex.Message; }
-                // Only the UI thread may change the labels and buttons. If the window was closed
-                // meanwhile, this call fails on the worker thread.
+                // Only the UI thread may change the labels and buttons. The window cannot be closed
+                // before this call, as FormClosing holds it open.
                 BeginInvoke((Action)delegate() {
                     // On failure only the close button is enabled again, so a second run cannot be
                     // started from this window.

@@ -1,4 +1,4 @@
-using System; using System.Diagnostics; using System.IO; using System.Threading; using PrintRegistry; using PrintRegistrySetup; using Xunit;
+using System; using System.Diagnostics; using System.IO; using System.Threading; using System.Windows.Forms; using PrintRegistry; using PrintRegistrySetup; using Xunit;
 // Setup über seine statischen Felder, wie SetupFenster es aufruft; net ist der Stand-in aus stubs/ auf PATH.
 public class SetupTests : IDisposable {
     private readonly string ordner = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), altOrdner = Environment.CurrentDirectory;
@@ -20,6 +20,14 @@ public class SetupTests : IDisposable {
         Assert.Equal("\\\\" + Environment.MachineName + "\\PrintRegistry\\eingang", Setup.FreigabePfad);
         for (int i = 0; i < 100 && !File.Exists(Path.Combine(Setup.ProgrammOrdner, "gestartet.txt")); i++) Thread.Sleep(100);
         Assert.Contains("gestartet in " + Setup.ProgrammOrdner, File.ReadAllText(Path.Combine(Setup.ProgrammOrdner, "gestartet.txt")));
+    }
+    [Fact] public void FensterSchliesstErstNachDerInstallation() {
+        Postfach(Path.Combine(ordner, "postfach"));
+        using (SetupFenster f = new SetupFenster()) {
+            f.Show(); f.AcceptButton.PerformClick(); f.Close(); Assert.False(f.IsDisposed);
+            for (int i = 0; i < 200 && f.AcceptButton != f.CancelButton; i++) { Application.DoEvents(); Thread.Sleep(50); }
+            f.Close(); Assert.True(f.IsDisposed);
+        }
     }
     [Fact] public void AktualisierenBehaeltEinstellungenUndErsetztDieFreigabe() {
         string datei = Postfach(Path.Combine(ordner, "postfach")), konfig = File.ReadAllText(datei);
